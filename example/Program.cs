@@ -25,8 +25,7 @@ public static class Program
             float seconds = 0.5f;
             if (word[0] == "click")
             {
-                var label = labels.FirstOrDefault(l => l.text == word[1]);
-                if (label != null)
+                foreach (var label in labels.Where(l => l.text == word[1]))
                 {
                     Engine.Click(label.transform.parent.position);
                 }
@@ -68,7 +67,7 @@ public static class Program
     static void Build(string scene)
     {
         Application.isPlaying = false;
-        new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(6, -6, -10);
+        new GameObject("Main Camera").AddComponent<Camera>();
         tiles = new TileSmoother[16];
         labels = new TextMeshPro[15];
         for (int i = 0; i < 15; i++)
@@ -114,11 +113,11 @@ public static class Program
         {
             Console.WriteLine(string.Join(" ", cells, row * 4, 4).TrimEnd());
         }
-        if (timeText.gameObject.activeInHierarchy)
+        if (timeText.gameObject.activeSelf)
         {
             Console.WriteLine("time " + timeText.text);
         }
-        if (endPanel.activeInHierarchy)
+        if (endPanel.activeSelf)
         {
             Console.WriteLine("end " + endPanelTimeText.text);
         }

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: only what the puzzle's scripts and its example call, with a real frame loop, coroutines and 2D point raycasts.
+// Stands in for the Unity engine: only the members that the puzzle's scripts and its example call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,9 +13,7 @@ namespace UnityEngine
 
     public class Tooltip : Attribute
     {
-        public Tooltip(string tooltip)
-        {
-        }
+        public Tooltip(string tooltip) { }
     }
 
     public class ExecuteAlways : Attribute
@@ -29,19 +27,13 @@ namespace UnityEngine
         internal static List<GameObject> objects = new();
         internal static List<Coroutine> coroutines = new();
         static float time;
+        const BindingFlags member = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        internal static IEnumerable<T> Live<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>();
+        internal static IEnumerable<T> Live<T>() => objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<T>();
 
-        public static void SetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        }
+        public static void SetField(object target, string field, object value) => target.GetType().GetField(field, member).SetValue(target, value);
 
-        public static void Click(Vector3 point)
-        {
-            Input.mousePosition = point;
-            Input.mouseDown = true;
-        }
+        public static void Click(Vector3 point) => (Input.mousePosition, Input.mouseDown) = (point, true);
 
         public static void Press(KeyCode key) => Input.keys.Add(key);
 
@@ -62,22 +54,16 @@ namespace UnityEngine
             {
                 Call(b, "Update");
             }
-            foreach (var c in coroutines.ToList())
+            foreach (var c in coroutines.Where(c => time >= c.wake).ToList())
             {
-                if (time >= c.wake)
-                {
-                    Step(c);
-                }
+                Step(c);
             }
             Input.mouseDown = false;
             Input.keys.Clear();
             time += Time.deltaTime;
         }
 
-        static void Call(MonoBehaviour b, string method)
-        {
-            b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, null);
-        }
+        static void Call(MonoBehaviour b, string method) => b.GetType().GetMethod(method, member)?.Invoke(b, null);
 
         internal static void Step(Coroutine c)
         {
@@ -95,7 +81,6 @@ namespace UnityEngine
         public string name;
         public Transform transform;
         internal List<Component> components = new();
-        bool activeSelf = true;
 
         public GameObject(string name)
         {
@@ -104,7 +89,7 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeSelf { get; private set; } = true;
 
         public T AddComponent<T>() where T : Component, new()
         {
@@ -135,11 +120,7 @@ namespace UnityEngine
         public Vector3 position;
         public Transform parent;
 
-        public string name
-        {
-            get => gameObject.name;
-            set => gameObject.name = value;
-        }
+        public string name { get => gameObject.name; set => gameObject.name = value; }
     }
 
     public class MonoBehaviour : Component
@@ -167,11 +148,9 @@ namespace UnityEngine
     {
     }
 
-    public class WaitForSeconds
+    public class WaitForSeconds(float seconds)
     {
-        internal float seconds;
-
-        public WaitForSeconds(float seconds) => this.seconds = seconds;
+        internal float seconds = seconds;
     }
 
     public record struct Vector2(float x, float y)
@@ -263,9 +242,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new();
-
-        public static int Range(int min, int max) => random.Next(min, max);
+        public static int Range(int min, int max) => System.Random.Shared.Next(min, max);
     }
 
     public static class Debug
