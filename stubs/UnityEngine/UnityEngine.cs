@@ -157,20 +157,20 @@ namespace UnityEngine
     {
         public static float Distance(Vector2 a, Vector2 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
 
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
 
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+        public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
     }
 
     public record struct Vector3(float x, float y, float z)
     {
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => new(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
     }
 
     public record struct Color(float r, float g, float b, float a)
     {
-        public static Color white => new Color(1, 1, 1, 1);
-        public static Color green => new Color(0, 1, 0, 1);
+        public static Color white => new(1, 1, 1, 1);
+        public static Color green => new(0, 1, 0, 1);
     }
 
     public class SpriteRenderer : Component
@@ -189,13 +189,11 @@ namespace UnityEngine
     {
         public static Camera main => FindObjectOfType<Camera>();
 
-        public Ray ScreenPointToRay(Vector3 point) => new Ray(new Vector3(point.x, point.y, transform.position.z), new Vector3(0, 0, 1));
+        public Ray ScreenPointToRay(Vector3 point) => new(new(point.x, point.y, transform.position.z), new(0, 0, 1));
     }
 
-    public struct RaycastHit2D
+    public record struct RaycastHit2D(Transform transform)
     {
-        public Transform transform;
-
         public static implicit operator bool(RaycastHit2D hit) => hit.transform != null;
     }
 
@@ -208,19 +206,14 @@ namespace UnityEngine
                 Vector2 at = box.transform.position;
                 if (Math.Abs(origin.x - at.x) <= box.size.x / 2 && Math.Abs(origin.y - at.y) <= box.size.y / 2)
                 {
-                    return new RaycastHit2D { transform = box.transform };
+                    return new(box.transform);
                 }
             }
             return default;
         }
     }
 
-    public enum KeyCode
-    {
-        Escape,
-        R,
-        LeftShift
-    }
+    public enum KeyCode { Escape, R, LeftShift }
 
     public static class Input
     {
