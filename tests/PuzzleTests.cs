@@ -32,6 +32,12 @@ public class PuzzleTests
         Run(0.5f);
     }
 
+    static void AssertEnded()
+    {
+        Assert.True(endPanel.activeSelf && !timeText.gameObject.activeSelf);
+        Assert.Equal(timeText.text, endPanelTimeText.text);
+    }
+
     static void LoadOneMoveFromSolved()
     {
         Load();
@@ -87,10 +93,19 @@ public class PuzzleTests
         Press(KeyCode.LeftShift);
         AssertShuffled();
         Press(KeyCode.R);
-        Assert.True(endPanel.activeSelf && !timeText.gameObject.activeSelf);
-        Assert.Equal(timeText.text, endPanelTimeText.text);
+        AssertEnded();
         Press(KeyCode.Escape);
         Assert.True(Engine.quitAsked);
+    }
+
+    [Fact]
+    public void SolvingTheBoardEndsTheGame()
+    {
+        LoadOneMoveFromSolved();
+        Click(15);
+        AssertEnded();
+        Run(2f);
+        Assert.Equal(endPanelTimeText.text, timeText.text);
     }
 
     [Fact]

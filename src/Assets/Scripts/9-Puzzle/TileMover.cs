@@ -53,6 +53,10 @@ public class TileMover : MonoBehaviour
             }
 
             int targetTileCount = tiles.Length - 1;
+            if (correctTiles == targetTileCount)
+            {
+                ShowEndScreen();
+            }
         }
 
         HotKeys();
