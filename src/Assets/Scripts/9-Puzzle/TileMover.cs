@@ -151,9 +151,9 @@ public class TileMover : MonoBehaviour
 
     void SwapTilePosition(int currentIndex, int randomIndex)
     {
-        Vector3 tempTransform = tiles[currentIndex].targetPosition;
+        Vector3 tempPosition = tiles[currentIndex].targetPosition;
         tiles[currentIndex].targetPosition = tiles[randomIndex].targetPosition;
-        tiles[randomIndex].targetPosition = tempTransform;
+        tiles[randomIndex].targetPosition = tempPosition;
     }
 
     void SwapTileArray(int currentIndex, int randomIndex)
@@ -172,9 +172,9 @@ public class TileMover : MonoBehaviour
 
     void SwapEmptyTilePosition(int tileIndex)
     {
-        Vector3 tempTransform = tiles[tileIndex].targetPosition;
+        Vector3 tempPosition = tiles[tileIndex].targetPosition;
         tiles[tileIndex].targetPosition = emptyTile.position;
-        emptyTile.position = tempTransform;
+        emptyTile.position = tempPosition;
     }
 
     public int FindIndex(TileSmoother currentTile)
