@@ -200,20 +200,16 @@ public class TileMover : MonoBehaviour
 
         for (int i = 0; i < tiles.Length; i++)
         {
-            int currentCount = 0;
-
             for (int j = i; j < tiles.Length; j++)
             {
                 if (tiles[j] != null)
                 {
                     if (tiles[i].number > tiles[j].number)
                     {
-                        currentCount++;
+                        inversionCount++;
                     }
                 }
             }
-
-            inversionCount += currentCount;
         }
         return inversionCount;
     }
